@@ -1,0 +1,44 @@
+using Xamarin.Forms;
+using 语文学习助手.Models;
+using 语文学习助手.ViewModels;
+using Xamarin.Essentials;
+
+namespace 语文学习助手.Views
+{
+    public partial class UnitPage : ContentPage
+    {
+        UnitViewModel _viewModel;
+
+        public UnitPage()
+        {
+            InitializeComponent();
+
+            BindingContext = _viewModel = new UnitViewModel();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
+
+        }
+
+        private void OnMainDisplayInfoChanged(object sender, DisplayInfoChangedEventArgs e)
+        {
+            _viewModel.ResetOrientation();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            _viewModel.OnAppearing();
+            // Runs on each appearance because rotations while the page was hidden raise no event.
+            _viewModel.ResetOrientation();
+
+            // Subscribed on every appearance and removed in OnDisappearing, so the handler is
+            // attached at most once while the page is visible and the static event does not keep a
+            // hidden page alive.
+            DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace 语文学习助手.Droid {
+    
+    
+    /// <summary>Generated resource table</summary>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
+    public partial class Resource {
+        
+        static Resource() {
+            global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+        }
+    }
+}
