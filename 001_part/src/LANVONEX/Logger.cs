@@ -4,7 +4,7 @@ using System.IO;
 namespace LANVONEX
 {
     /// <summary>
-    /// Appends timestamped lines to Path\FileName. Write failures are swallowed, so logging never
+    /// Appends timestamped lines to FileName in Path. Write failures are swallowed, so logging never
     /// throws to the caller.
     /// </summary>
     public class Logger
@@ -101,7 +101,7 @@ namespace LANVONEX
             {
                 try
                 {
-                    using (StreamWriter stream = new StreamWriter(Path + "\\" + FileName, true))
+                    using (StreamWriter stream = new StreamWriter(System.IO.Path.Combine(Path, FileName), true))
                     {
                         stream.WriteLine(mess);
                     }

@@ -50,9 +50,7 @@ namespace 语文学习助手.ViewModels
         }
         async void OnReadAllSelected(object obj)
         {
-            // Checks ReadingWords but navigates with Level2Words, so an empty Level2Words still
-            // navigates.
-            if (lesson == null || string.IsNullOrEmpty(lesson.ReadingWords))
+            if (lesson == null || string.IsNullOrEmpty(lesson.Level2Words))
                 return;
             await Shell.Current.GoToAsync($"ReadingPage?Words={System.Web.HttpUtility.UrlEncode(lesson.Level2Words)}");
         }

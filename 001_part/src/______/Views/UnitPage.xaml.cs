@@ -14,6 +14,7 @@ namespace 语文学习助手.Views
             InitializeComponent();
 
             BindingContext = _viewModel = new UnitViewModel();
+            ItemsListView.ItemTemplate = new DataTemplate(new g(this).LoadDataTemplate);
         }
 
         protected override void OnDisappearing()
@@ -39,6 +40,17 @@ namespace 语文学习助手.Views
             // attached at most once while the page is visible and the static event does not keep a
             // hidden page alive.
             DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
+        }
+
+        private sealed partial class g {
+            /// <summary>
+            /// The parents searched for static resources, nearest first.
+            /// </summary>
+            private readonly object[] parentValues;
+
+            internal g(params object[] parentValues) {
+                this.parentValues = parentValues;
+            }
         }
     }
 }

@@ -16,16 +16,13 @@ namespace 语文学习助手.Views
             BindingContext = _viewModel = new WritingListenedViewModel();
             // Lets the view model reach this page.
             _viewModel.GetParent=GetMe;
-
-            Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Unsubscribe here because the constructor subscribed on a static event; without this
-            // the display service keeps the page alive. Only the constructor subscribes, so after
-            // a return to the page rotation changes no longer reach the view model.
+            // Unsubscribe here because OnAppearing subscribed on a static event; without this
+            // the display service keeps the page alive.
             Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged -= OnMainDisplayInfoChanged;
         }
         void OnMainDisplayInfoChanged(object sender, Xamarin.Essentials.DisplayInfoChangedEventArgs e)
@@ -36,6 +33,7 @@ namespace 语文学习助手.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            Xamarin.Essentials.DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
 
             _viewModel.OnAppearing();
         }

@@ -1,0 +1,4 @@
+namespace LANVONEX
+{
+    public delegate void NormalEvent<T>(T value);
+}
