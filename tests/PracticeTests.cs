@@ -16,7 +16,6 @@ namespace Tests
     {
         // The characters of stubs/Server/books.json.
         const string AllWriting = "天地人一二三上了子月儿头里春冬风什么吃叫想告路";
-        const string FirstBookReading = "天地人你我他金木水火土上下秋气了树叶片大飞的船两头在里看见";
 
         static string Sorted(string words) => string.Concat(words.OrderBy(c => c));
 
@@ -72,25 +71,27 @@ namespace Tests
             var units = (UnitsViewModel)(await AppHost.Shown<UnitsPage>()).BindingContext;
             await AppHost.Until(() => !units.IsBusy && units.Items.Count == 2 && units.Title == "课本-一年级上册");
             Unit unit = units.Items.Single(u => u.UnitName == "第二单元");
-            Assert.Equal("课文1\n课文2".Replace("\n", System.Environment.NewLine), unit.Briefing);
+            Assert.Equal("课文1\n课文2\n口语交际".Replace("\n", System.Environment.NewLine), unit.Briefing);
 
             units.ItemTapped.Execute(unit);
             var unitPage = await AppHost.Shown<UnitPage>();
             var lessons = (UnitViewModel)unitPage.BindingContext;
-            await AppHost.Until(() => !lessons.IsBusy && lessons.Lessons.Count == 2 && lessons.Title == "课文-第二单元");
+            await AppHost.Until(() => !lessons.IsBusy && lessons.Lessons.Count == 3 && lessons.Title == "课文-第二单元");
 
             // A row as the list builds it from UnitPage's template.
             var row = (StackLayout)unitPage.FindByName<CollectionView>("ItemsListView").ItemTemplate.CreateContent();
             row.Parent = unitPage.Content;
-            row.BindingContext = new Lesson { LessonName = "新课", ReadingWords = "天地" };
-            Assert.Equal("新课", ((Label)row.Children[0]).Text);
+            Lesson talk = lessons.Lessons.Single(l => l.LessonName == "口语交际");
+            Lesson boat = lessons.Lessons.Single(l => l.LessonName == "课文2");
+            row.BindingContext = talk;
+            Assert.Equal("口语交际", ((Label)row.Children[0]).Text);
             var buttons = ((Grid)row.Children[1]).Children.OfType<StackLayout>().Single(s => s.Children.All(c => c is Button)).Children;
-            Assert.Equal(new[] { false, true, true }, buttons.Select(b => b.IsVisible));
-            ((Button)buttons[1]).Command.Execute(((Button)buttons[1]).CommandParameter);
-            Assert.Equal("天地", ((ReadingViewModel)(await AppHost.Shown<ReadingPage>()).BindingContext).Words);
+            Assert.Equal(new[] { false, false, true }, buttons.Select(b => b.IsVisible));
+            ((Button)buttons[2]).Command.Execute(((Button)buttons[2]).CommandParameter);
+            Assert.Equal(Sorted("你叫什么名字我们一起玩好吗"), Sorted(((ReadingViewModel)(await AppHost.Shown<ReadingPage>()).BindingContext).Words));
             await Back<UnitPage>();
 
-            row.BindingContext = lessons.Lessons.Single(l => l.LessonName == "课文2");
+            row.BindingContext = boat;
             var tap = (TapGestureRecognizer)row.GestureRecognizers[0];
             tap.Command.Execute(tap.CommandParameter);
             var lesson = (LessonViewModel)(await AppHost.Shown<LessonPage>()).BindingContext;
@@ -110,6 +111,15 @@ namespace Tests
             string all = ((ReadingViewModel)(await AppHost.Shown<ReadingPage>()).BindingContext).Words;
             Assert.Contains('弯', all);
             Assert.DoesNotContain('，', all);
+
+            // A lesson with no 识字表 still practises all its characters.
+            await Back<LessonPage>();
+            await Back<UnitPage>();
+            lessons.ItemTapped.Execute(talk);
+            lesson = (LessonViewModel)(await AppHost.Shown<LessonPage>()).BindingContext;
+            await AppHost.Until(() => lesson.LessonTitle == "我们做朋友");
+            lesson.ReadAllTapped.Execute(null);
+            Assert.Equal(Sorted("你叫什么名字我们一起玩好吗"), Sorted(((ReadingViewModel)(await AppHost.Shown<ReadingPage>()).BindingContext).Words));
         }
 
         [Fact]
