@@ -39,7 +39,7 @@ namespace Tests
 
         public static async Task<WebApplication> StartServer()
         {
-            var server = Server.Program.Create(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "None" });
+            var server = Server.Program.Create(new[] { "--urls", "https://127.0.0.1:0", "--Logging:LogLevel:Default", "None" });
             await server.StartAsync();
             Address = new Uri(server.Urls.First()).Authority;
             return server;

@@ -35,6 +35,13 @@ namespace Tests
 
         class TwoTables : YData
         {
+            public int TablesAdded;
+
+            public TwoTables()
+            {
+                AddTableAfter += (string name, ref DataTable table) => TablesAdded++;
+            }
+
             public override string Tables { get { return "Word,Lesson"; } }
 
             public void Ensure(string column, Type type)
@@ -51,6 +58,8 @@ namespace Tests
             Assert.Same(data[0], data["Word"]);
             Assert.Null(data[2]);
             Assert.Null(data["Unit"]);
+            data.LoadConfiguration(true);
+            Assert.Equal(4, data.TablesAdded);
 
             data.Ensure("Count", typeof(int));
             data["Word"].Rows.Add(5);
@@ -134,6 +143,12 @@ namespace Tests
 
             DataTable again = db.Open()["Word"];
             Assert.Equal(id, again.Rows[0]["Word_YDataID"]);
+            // A rejected delete of an edited row reaches the server neither now nor on a commit.
+            again.Rows[0]["Learned"] = false;
+            again.Rows[0].Delete();
+            again.RejectChanges();
+            again.AcceptChanges();
+            Assert.Single(db.Rows());
             again.Rows[0].Delete();
             Assert.Single(db.Rows());
             again.AcceptChanges();

@@ -7,6 +7,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 using 语文学习助手.Models;
+using 语文学习助手.Services;
 using 语文学习助手.ViewModels;
 using 语文学习助手.Views;
 
@@ -187,6 +188,10 @@ namespace Tests
             {
                 DeviceDisplay.Rotate();
             }
+
+            // Before any character is drawn a double tap shows nothing.
+            await Shell.Current.GoToAsync("WritingListenedPage?Words=abc");
+            ((WritingListenedViewModel)(await AppHost.Shown<WritingListenedPage>()).BindingContext).ItemTapped.Execute(null);
         }
 
         [Fact]
@@ -204,6 +209,27 @@ namespace Tests
             await AppHost.Until(() => Regex.IsMatch(AppHost.Output, "朗读: (天[^\\s，。]|[^\\s，。]天)\n"));
             Assert.True(drawn.IsShowTone);
             Assert.Contains("朗读: 天\n", AppHost.Output);
+
+            await Shell.Current.GoToAsync("ReadingPage?Words=abc");
+            ((ReadingViewModel)(await AppHost.Shown<ReadingPage>()).BindingContext).ItemTapped.Execute(null);
+        }
+
+        [Fact]
+        public async Task WithoutTheBooksDataButtonsDoNothingAndLookupsFindNothing()
+        {
+            await using (var server = await AppHost.StartServer())
+                await AppHost.SignedIn();
+            // The server is gone, so every fetch of the books comes back empty.
+            var home = (AboutViewModel)Shell.Current.CurrentPage.BindingContext;
+            await home.LoadBooks();
+            home.ListenWordsCommand.Execute(null);
+            Assert.IsType<AboutPage>(Shell.Current.CurrentPage);
+
+            var store = new MockDataStore();
+            Assert.Empty(await store.GetBooksAsync());
+            Assert.Null(await store.GetUnitAsync("x"));
+            Assert.Null(await store.GetLessonAsync("x"));
+            Assert.Equal("一年级上册", (await store.GetBookbyValueAsync("一年级上册")).BooksName);
         }
 
         [Fact]

@@ -87,15 +87,15 @@ namespace Tests
             await using var server = await AppHost.StartServer();
             var login = await SignInPage();
             login.RegisterCommand.Execute(null);
-            Assert.Contains($"打开网页: http://{AppHost.Address}/registernow", AppHost.Output);
+            Assert.Contains($"打开网页: https://{AppHost.Address}/registernow", AppHost.Output);
 
             string user = "u" + Guid.NewGuid().ToString("N");
             using var client = new HttpClient();
-            Assert.Contains("<form", await client.GetStringAsync($"http://{AppHost.Address}/registernow"));
+            Assert.Contains("<form", await client.GetStringAsync($"https://{AppHost.Address}/registernow"));
             var form = new Dictionary<string, string> { { "UserName", user }, { "Password", "pw" } };
-            var registered = await client.PostAsync($"http://{AppHost.Address}/registernow", new FormUrlEncodedContent(form));
+            var registered = await client.PostAsync($"https://{AppHost.Address}/registernow", new FormUrlEncodedContent(form));
             Assert.True(registered.IsSuccessStatusCode);
-            var again = await client.PostAsync($"http://{AppHost.Address}/registernow", new FormUrlEncodedContent(form));
+            var again = await client.PostAsync($"https://{AppHost.Address}/registernow", new FormUrlEncodedContent(form));
             Assert.Equal("用户名已被使用", await again.Content.ReadAsStringAsync());
 
             login.InputUserName = user;

@@ -54,10 +54,13 @@ namespace LANVONEX
                         }
                         table = DataSets.Tables[tablename];
                         // AddTableAfter handlers run on every load, including for a table that
-                        // already existed.
-                        foreach (AddTableAfterEvent hd in ata.Keys)
+                        // already existed. On a Reload the nested load has already run them.
+                        if (!Reload)
                         {
-                            hd.Invoke(tablename, ref table);
+                            foreach (AddTableAfterEvent hd in ata.Keys)
+                            {
+                                hd.Invoke(tablename, ref table);
+                            }
                         }
                         // Runs after the handlers, so columns added here already reach anything
                         // the handlers attached to the table.

@@ -64,9 +64,8 @@ namespace LANVONEX
             {
                 string TableName = e.Row.Table.TableName;
                 string PrimaryKey = DB_InnerID(TableName);
-                // The state read here is the state before the delete. An unchanged row has its
-                // delete SQL held until AcceptChanges detaches it. A modified row is deleted in
-                // SQL at once.
+                // The state read here is the state before the delete. An unchanged or modified
+                // row has its delete SQL held until AcceptChanges detaches it.
                 switch (e.Row.RowState)
                 {
                     case DataRowState.Unchanged:
@@ -84,8 +83,8 @@ namespace LANVONEX
                     case DataRowState.Modified:
                         string valm = "";
                         valm = GenerateDeleteSql(TableName, PrimaryKey, e.Row);
-                        // The row's pending "Change" entry is not removed here.
-                        if (SqlConnect != null) SqlConnect.ExecuteNonQuery(valm);
+                        // The delete SQL takes the place of the row's pending "Change" entry.
+                        RowChangeRecord[e.Row] = valm;
                         break;
                     case DataRowState.Deleted:
                         工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
@@ -171,6 +170,10 @@ namespace LANVONEX
                                 if (SqlConnect != null) SqlConnect.ExecuteNonQuery(val);
                             }
                         }
+                        break;
+                    case DataRowAction.Rollback:
+                        // Rejected changes send nothing, now or on a later commit.
+                        RowChangeRecord.Remove(e.Row);
                         break;
                     case DataRowAction.Add:
                         switch (e.Row.RowState)

@@ -9,8 +9,8 @@ namespace 语文学习助手.Services
     public class MockDataStore : IDataStore<Unit, Lesson, ShowBooks>
     {
         HashSet<ShowBooks> books;
-        Dictionary<string, Unit> unitDictionary;
-        Dictionary<string, Lesson> lessonDictionary;
+        Dictionary<string, Unit> unitDictionary = new Dictionary<string, Unit>();
+        Dictionary<string, Lesson> lessonDictionary = new Dictionary<string, Lesson>();
 
         public MockDataStore()
         {
@@ -66,7 +66,7 @@ namespace 语文学习助手.Services
             catch (Exception ex)
             {
                 // A parse failure is only logged. books may then remain null, and GetBooksAsync
-                // returns that null.
+                // returns an empty set for it.
                 LANVONEX.Logger.Instance.Log(ex.Message + ":" + ex.StackTrace);
             }
         }
@@ -110,7 +110,7 @@ namespace 语文学习助手.Services
             ShowBooks result = new ShowBooks();
             return await Task.Run(() =>
             {
-                foreach (var book in books)
+                foreach (var book in books ?? new HashSet<ShowBooks>())
                 {
                     if (book.BooksName == value)
                     {
@@ -130,7 +130,7 @@ namespace 语文学习助手.Services
         public async Task<IEnumerable<ShowBooks>> GetBooksAsync(bool forceRefresh = false)
         {
             await EnsureData(forceRefresh);
-            return await Task.FromResult(books);
+            return await Task.FromResult(books ?? new HashSet<ShowBooks>());
         }
     }
 

@@ -45,7 +45,7 @@ namespace 语文学习助手.Services
                     { "UserName", user ?? "" },
                     { "Password", password ?? "" }
                 });
-                using (var response = await client.PostAsync($"http://{Address}/login", form))
+                using (var response = await client.PostAsync($"https://{Address}/login", form))
                 {
                     if (!response.IsSuccessStatusCode)
                     {
@@ -82,7 +82,7 @@ namespace 语文学习助手.Services
         {
             try
             {
-                return await client.GetStringAsync($"http://{Address}/books?subject={HttpUtility.UrlEncode(subject)}&grade={HttpUtility.UrlEncode(grade)}");
+                return await client.GetStringAsync($"https://{Address}/books?subject={HttpUtility.UrlEncode(subject)}&grade={HttpUtility.UrlEncode(grade)}");
             }
             catch (Exception)
             {

@@ -139,7 +139,7 @@ namespace 语文学习助手.ViewModels
                 return;
 
             // This will push the UnitsPage onto the navigation stack
-            await Shell.Current.GoToAsync($"UnitsPage?BooksName={ShowBooks.BooksName}");
+            await Shell.Current.GoToAsync($"UnitsPage?BooksName={System.Web.HttpUtility.UrlEncode(ShowBooks.BooksName)}");
         }
     }
 }

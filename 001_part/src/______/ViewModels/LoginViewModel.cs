@@ -57,7 +57,7 @@ namespace 语文学习助手.ViewModels
         private void OnRegisterClicked(object obj)
         {
             // Open the server's registration page
-            Launcher.OpenAsync(new Uri($"http://{RestfulAPI.instance.Address}/registernow"));
+            Launcher.OpenAsync(new Uri($"https://{RestfulAPI.instance.Address}/registernow"));
         }
         public Command RegisterCommand { get; set; }
         public Command LoginCommand { get; }

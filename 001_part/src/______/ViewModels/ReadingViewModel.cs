@@ -154,6 +154,8 @@ namespace 语文学习助手.ViewModels
         /// </summary>
         void ExecuteLoadWordsCommand()
         {
+            if (MainCharactor == null)
+                return;
             MainCharactor.IsShowTone = true;
             ShowingCharactor = true;
             IsBusy = true;
@@ -175,9 +177,9 @@ namespace 语文学习助手.ViewModels
                 await Task.Run(() =>
                 {
 
-                    // Runs on a worker thread, so Items changes reach the bound UI off the main
+                    // Runs on a worker thread, so Items, bound to the page, changes on the main
                     // thread.
-                    Items.Clear();
+                    Device.BeginInvokeOnMainThread(Items.Clear);
 
                     if (!ShowingCharactor)
                     {
@@ -220,7 +222,8 @@ namespace 语文学习助手.ViewModels
                         }
                     }
                     // Added even when MainCharactor is null, for example before any word was set.
-                    Items.Add(MainCharactor);
+                    var shown = MainCharactor;
+                    Device.BeginInvokeOnMainThread(() => Items.Add(shown));
 
 
                 });

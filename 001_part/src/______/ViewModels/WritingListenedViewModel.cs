@@ -169,10 +169,12 @@ namespace 语文学习助手.ViewModels
         private bool ShowingCharactor = false;
         /// <summary>
         /// Reveals the current character. The flag makes the next load show that same character
-        /// again instead of drawing a new one. MainCharactor must already be set before this runs.
+        /// again instead of drawing a new one. Before a character is drawn there is nothing to show.
         /// </summary>
         private void ExecuteLoadWordsCommand()
         {
+            if (MainCharactor == null)
+                return;
             ShowingCharactor = true;
             MainCharactor.IsShowCharactor = true;
             IsBusy = true;
@@ -190,7 +192,8 @@ namespace 语文学习助手.ViewModels
             {
                 await Task.Run(() =>
                 {
-                    Items.Clear();
+                    // Items is bound to the page, so it changes on the main thread.
+                    Device.BeginInvokeOnMainThread(Items.Clear);
                     if (!ShowingCharactor)
                     {
                         // The upper bound is exclusive: with 5 characters the index is 0 to 4.
@@ -222,13 +225,15 @@ namespace 语文学习助手.ViewModels
                         // character.
                         ShowingCharactor = false;
                     }
-                    Items.Add(MainCharactor);
+                    var shown = MainCharactor;
+                    Device.BeginInvokeOnMainThread(() => Items.Add(shown));
                     MainCharactor.Pronounce();
 
                 });
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
             }
             finally
             {
