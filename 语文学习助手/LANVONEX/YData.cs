@@ -21,9 +21,9 @@ namespace LANVONEX
         /// The int values are never read. These dictionaries act as sets, so one delegate is
         /// subscribed at most once and handlers run in dictionary enumeration order.
         /// </summary>
-        private Dictionary<ColumnEnsureEvent, int> aca = new Dictionary<ColumnEnsureEvent, int>();
-        private Dictionary<ColumnEnsureEvent, int> uca = new Dictionary<ColumnEnsureEvent, int>();
-        private Dictionary<AddTableAfterEvent, int> ata = new Dictionary<AddTableAfterEvent, int>();
+        private Dictionary<ColumnEnsureEvent, int> addColumnAfterHandlers = new Dictionary<ColumnEnsureEvent, int>();
+        private Dictionary<ColumnEnsureEvent, int> updateColumnAfterHandlers = new Dictionary<ColumnEnsureEvent, int>();
+        private Dictionary<AddTableAfterEvent, int> addTableAfterHandlers = new Dictionary<AddTableAfterEvent, int>();
         /// <summary>
         /// Builds one DataTable per comma-separated name in Tables. Errors are logged, not thrown,
         /// so a failed load leaves a partly filled set.
@@ -57,9 +57,9 @@ namespace LANVONEX
                         // already existed. On a Reload the nested load has already run them.
                         if (!Reload)
                         {
-                            foreach (AddTableAfterEvent hd in ata.Keys)
+                            foreach (AddTableAfterEvent handler in addTableAfterHandlers.Keys)
                             {
-                                hd.Invoke(tablename, ref table);
+                                handler.Invoke(tablename, ref table);
                             }
                         }
                         // Runs after the handlers, so columns added here already reach anything
@@ -112,12 +112,12 @@ namespace LANVONEX
             {
                 if (!Remove)
                 {
-                    foreach (ColumnEnsureEvent hd in aca.Keys)
+                    foreach (ColumnEnsureEvent handler in addColumnAfterHandlers.Keys)
                     {
                         // Each handler is isolated so one failure does not stop the rest.
                         try
                         {
-                            hd.Invoke(tableName, ColumnName, dataType);
+                            handler.Invoke(tableName, ColumnName, dataType);
                         }
                         catch (Exception e)
                         {
@@ -131,11 +131,11 @@ namespace LANVONEX
                 }
                 else
                 {
-                    foreach (ColumnEnsureEvent hd in uca.Keys)
+                    foreach (ColumnEnsureEvent handler in updateColumnAfterHandlers.Keys)
                     {
                         try
                         {
-                            hd.Invoke(tableName, ColumnName, dataType);
+                            handler.Invoke(tableName, ColumnName, dataType);
                         }
                         catch (Exception e)
                         {
@@ -163,16 +163,16 @@ namespace LANVONEX
             {
                 // Subscribing the same delegate again is ignored, and so is removing one that was
                 // never added.
-                if (!aca.ContainsKey(value))
+                if (!addColumnAfterHandlers.ContainsKey(value))
                 {
-                    aca.Add(value, 0);
+                    addColumnAfterHandlers.Add(value, 0);
                 }
             }
             remove
             {
-                if (aca.ContainsKey(value))
+                if (addColumnAfterHandlers.ContainsKey(value))
                 {
-                    aca.Remove(value);
+                    addColumnAfterHandlers.Remove(value);
                 }
             }
         }
@@ -180,16 +180,16 @@ namespace LANVONEX
         {
             add
             {
-                if (!uca.ContainsKey(value))
+                if (!updateColumnAfterHandlers.ContainsKey(value))
                 {
-                    uca.Add(value, 0);
+                    updateColumnAfterHandlers.Add(value, 0);
                 }
             }
             remove
             {
-                if (uca.ContainsKey(value))
+                if (updateColumnAfterHandlers.ContainsKey(value))
                 {
-                    uca.Remove(value);
+                    updateColumnAfterHandlers.Remove(value);
                 }
             }
         }
@@ -197,16 +197,16 @@ namespace LANVONEX
         {
             add
             {
-                if (!ata.ContainsKey(value))
+                if (!addTableAfterHandlers.ContainsKey(value))
                 {
-                    ata.Add(value, 0);
+                    addTableAfterHandlers.Add(value, 0);
                 }
             }
             remove
             {
-                if (ata.ContainsKey(value))
+                if (addTableAfterHandlers.ContainsKey(value))
                 {
-                    ata.Remove(value);
+                    addTableAfterHandlers.Remove(value);
                 }
             }
         }
@@ -218,13 +218,13 @@ namespace LANVONEX
         {
             get
             {
-                string[] tnames = Tables.Split(',');
-                string n = string.Empty;
-                if (tnames.Length > i)
+                string[] names = Tables.Split(',');
+                string name = string.Empty;
+                if (names.Length > i)
                 {
-                    n = tnames[i];
+                    name = names[i];
                 }
-                return this[n];
+                return this[name];
             }
         }
         /// <summary>

@@ -129,14 +129,14 @@ namespace LANVONEX
                         {
                             if (RowChangeRecord.ContainsKey(e.Row))
                             {
-                                string ErrorState = RowChangeRecord[e.Row];
-                                switch (ErrorState)
+                                string pendingWork = RowChangeRecord[e.Row];
+                                switch (pendingWork)
                                 {
                                     case "Add":
                                         // A nonzero id means the row already has a database id, so
                                         // no insert is sent.
-                                        int ai = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
-                                        if (ai == 0)
+                                        int id = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
+                                        if (id == 0)
                                         {
                                             val = GenerateInsertSql(TableName, PrimaryKey, e.Row);
                                             if (SqlConnect != null)
@@ -156,7 +156,7 @@ namespace LANVONEX
                                     default:
                                         // Any other recorded value is delete SQL that was stored
                                         // in Table_RowDeleting.
-                                        val = ErrorState;
+                                        val = pendingWork;
                                         if (SqlConnect != null) SqlConnect.ExecuteNonQuery(val);
                                         break;
                                 }
@@ -179,10 +179,10 @@ namespace LANVONEX
                         switch (e.Row.RowState)
                         {
                             case DataRowState.Added:
-                                int ai = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
+                                int id = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
                                 // Only rows without an id (0) are queued for insert. Rows loaded
                                 // with existing ids are not reinserted.
-                                if (ai == 0)
+                                if (id == 0)
                                 {
                                     if (!RowChangeRecord.ContainsKey(e.Row))
                                     {

@@ -15,15 +15,15 @@ namespace 语文学习助手.Models
     {
         public string BooksType { get; set; } = "";
         public string BooksName { get; set; } = "";
-        private string bf = "";
+        private string briefing = "";
         private string _booksContent= "";
         public string Remark { get; set; } = "";
 
         public HashSet<Unit> Units = new HashSet<Unit>();
 
-        private string l0w = "";
-        private string l1w = "";
-        private string l2w = "";
+        private string level0Words = "";
+        private string level1Words = "";
+        private string level2Words = "";
 
         public ShowBooks()
         {
@@ -48,16 +48,16 @@ namespace 语文学习助手.Models
             {
                 // Null, empty or malformed JSON all leave Units as an empty set instead of
                 // throwing.
-                HashSet<Unit>? us = null;
+                HashSet<Unit>? units = null;
                 try
                 {
-                    us = JsonConvert.DeserializeObject<HashSet<Unit>?>(value);
+                    units = JsonConvert.DeserializeObject<HashSet<Unit>?>(value);
                 }
                 catch (Exception)
                 {
                 }
-                if(us == null) { us = new HashSet<Unit>(); }
-                Units = us;
+                if(units == null) { units = new HashSet<Unit>(); }
+                Units = units;
                 // The raw input is kept as given, but the next get replaces it with a fresh
                 // serialization of Units.
                 _booksContent = value;
@@ -68,29 +68,29 @@ namespace 语文学习助手.Models
         {
             get
             {
-                // Cached once built, so units added later do not show until bf is empty; a book
-                // with no unit names recomputes each time.
-                if (string.IsNullOrEmpty(bf))
+                // Cached once built, so units added later do not show until briefing is empty; a
+                // book with no unit names recomputes each time.
+                if (string.IsNullOrEmpty(briefing))
                 {
-                    int m = 6;
-                    int n = 0;
+                    int maxUnits = 6;
+                    int count = 0;
                     foreach (Unit u in Units)
                     {
                         // Lists at most six units, then adds a trailing "..." line only if
                         // something was already written.
-                        if (n >= m)
+                        if (count >= maxUnits)
                         {
-                            if (string.IsNullOrEmpty(bf)) { break; }
-                            bf = bf + System.Environment.NewLine + "...";
+                            if (string.IsNullOrEmpty(briefing)) { break; }
+                            briefing = briefing + System.Environment.NewLine + "...";
                             break;
                         }
                         // Empty unit names add no line break, yet still count toward the six.
-                        if (!string.IsNullOrEmpty(bf) && !string.IsNullOrEmpty(u.UnitName)) { bf = bf + System.Environment.NewLine; }
-                        bf = bf + u.UnitName;
-                        n++;
+                        if (!string.IsNullOrEmpty(briefing) && !string.IsNullOrEmpty(u.UnitName)) { briefing = briefing + System.Environment.NewLine; }
+                        briefing = briefing + u.UnitName;
+                        count++;
                     }
                 }
-                return bf;
+                return briefing;
             }
         }
 
@@ -101,16 +101,16 @@ namespace 语文学习助手.Models
             {
                 // Built once and kept; an empty result is rebuilt on every read. Characters appear
                 // in set order, each once.
-                if (string.IsNullOrEmpty(l0w))
+                if (string.IsNullOrEmpty(level0Words))
                 {
                     HashSet<char> set = new HashSet<char>();
                     foreach (Unit u in Units)
                     {
                         set.UnionWith(u.Level0Words);
                     }
-                    l0w = new string(set.ToArray());
+                    level0Words = new string(set.ToArray());
                 }
-                return l0w;
+                return level0Words;
             }
         }
 
@@ -118,16 +118,16 @@ namespace 语文学习助手.Models
         {
             get
             {
-                if (string.IsNullOrEmpty(l1w))
+                if (string.IsNullOrEmpty(level1Words))
                 {
                     HashSet<char> set = new HashSet<char>();
                     foreach (Unit u in Units)
                     {
                         set.UnionWith(u.Level1Words);
                     }
-                    l1w = new string(set.ToArray());
+                    level1Words = new string(set.ToArray());
                 }
-                return l1w;
+                return level1Words;
             }
         }
         
@@ -135,16 +135,16 @@ namespace 语文学习助手.Models
         {
             get
             {
-                if (string.IsNullOrEmpty(l2w))
+                if (string.IsNullOrEmpty(level2Words))
                 {
                     HashSet<char> set = new HashSet<char>();
                     foreach (Unit u in Units)
                     {
                         set.UnionWith(u.Level2Words);
                     }
-                    l2w = new string(set.ToArray());
+                    level2Words = new string(set.ToArray());
                 }
-                return l2w;
+                return level2Words;
             }
         }
 

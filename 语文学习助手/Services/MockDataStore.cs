@@ -40,12 +40,12 @@ namespace 语文学习助手.Services
             lessonDictionary = new Dictionary<string, Lesson>();
             try
             {
-                var temp = JsonConvert.DeserializeObject<List<ShowBooks>>(InnerData);
+                var fetched = JsonConvert.DeserializeObject<List<ShowBooks>>(InnerData);
 
-                if (temp != null)
+                if (fetched != null)
                 {
                     books = new HashSet<ShowBooks>();
-                    foreach (var b in temp)
+                    foreach (var b in fetched)
                     {
                         foreach (var unit in b.Units)
                         {

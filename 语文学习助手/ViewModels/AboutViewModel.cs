@@ -89,14 +89,14 @@ namespace 语文学习助手.ViewModels
             books = await DataStore.GetBooksAsync(true) as HashSet<ShowBooks>;
         }
         IEnumerable<ShowBooks> books = new HashSet<ShowBooks>();
-        string ww = "";
+        string writingWords = "";
         protected string WritingWords
         {
             get
             {
                 // The result is cached only once it is non-empty, so while no books are loaded
                 // every read rescans and returns an empty string.
-                if (string.IsNullOrEmpty(ww))
+                if (string.IsNullOrEmpty(writingWords))
                     if (books.Count() > 0)
                     {
                         // A HashSet of chars drops a character shared by several books, so each
@@ -106,18 +106,18 @@ namespace 语文学习助手.ViewModels
                         {
                             words.UnionWith(item.Level0Words);
                         }
-                        ww = new string(words.ToArray());
+                        writingWords = new string(words.ToArray());
                     }
-                return ww;
+                return writingWords;
             }
         }
-        string rw = "";
+        string readingWords = "";
         protected string ReadingWords
         {
             get
             {
                 // Same caching rule as WritingWords, over Level1Words.
-                if (string.IsNullOrEmpty(rw))
+                if (string.IsNullOrEmpty(readingWords))
                     if (books.Count() > 0)
                     {
                         HashSet<char> words = new HashSet<char>();
@@ -125,19 +125,19 @@ namespace 语文学习助手.ViewModels
                         {
                             words.UnionWith(item.Level1Words);
                         }
-                        rw = new string(words.ToArray());
+                        readingWords = new string(words.ToArray());
                     }
 
-                return rw;
+                return readingWords;
             }
         }
-        string arw = "";
+        string allReadingWords = "";
         protected string AllReadingWords
         {
             get
             {
                 // Same caching rule as WritingWords, over Level2Words.
-                if (string.IsNullOrEmpty(arw))
+                if (string.IsNullOrEmpty(allReadingWords))
                     if (books.Count() > 0)
                     {
                         HashSet<char> words = new HashSet<char>();
@@ -145,9 +145,9 @@ namespace 语文学习助手.ViewModels
                         {
                             words.UnionWith(item.Level2Words);
                         }
-                        arw = new string(words.ToArray());
+                        allReadingWords = new string(words.ToArray());
                     }
-                return arw;
+                return allReadingWords;
             }
         }
 

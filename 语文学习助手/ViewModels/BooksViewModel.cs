@@ -133,13 +133,13 @@ namespace 语文学习助手.ViewModels
             }
         }
 
-        async void OnItemSelected(ShowBooks ShowBooks)
+        async void OnItemSelected(ShowBooks book)
         {
-            if (ShowBooks == null)
+            if (book == null)
                 return;
 
             // This will push the UnitsPage onto the navigation stack
-            await Shell.Current.GoToAsync($"UnitsPage?BooksName={System.Web.HttpUtility.UrlEncode(ShowBooks.BooksName)}");
+            await Shell.Current.GoToAsync($"UnitsPage?BooksName={System.Web.HttpUtility.UrlEncode(book.BooksName)}");
         }
     }
 }

@@ -18,9 +18,9 @@ namespace 语文学习助手.ViewModels
         }
         public void ResetOrientation()
         {
-            var x = DeviceDisplay.MainDisplayInfo;
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
             // Equal width and height count as landscape here, unlike the other view models' tests.
-            var displayOrientation = x.Width < x.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
+            var displayOrientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
             Orientation = displayOrientation;
         }
         StackOrientation _orientation;
@@ -56,8 +56,8 @@ namespace 语文学习助手.ViewModels
         }
         string lessonId;
         string unitName;
-        string itemName;
-        string title;
+        string lessonName;
+        string lessonTitle;
         string content;
         string readingWords;
         string writingWords;
@@ -74,13 +74,13 @@ namespace 语文学习助手.ViewModels
 
         public string LessonName
         {
-            get => itemName;
-            set => SetProperty(ref itemName, value);
+            get => lessonName;
+            set => SetProperty(ref lessonName, value);
         }
         public string LessonTitle
         {
-            get => title;
-            set => SetProperty(ref title, value);
+            get => lessonTitle;
+            set => SetProperty(ref lessonTitle, value);
         }
 
         public string Content

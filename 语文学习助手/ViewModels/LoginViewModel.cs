@@ -15,8 +15,8 @@ namespace 语文学习助手.ViewModels
         }
         public void ResetOrientation()
         {
-            var x = DeviceDisplay.MainDisplayInfo;
-            var displayOrientation = x.Width < x.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
+            var displayOrientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
             Orientation = displayOrientation;
         }
         StackOrientation _orientation;

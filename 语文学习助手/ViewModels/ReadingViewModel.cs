@@ -25,7 +25,7 @@ namespace 语文学习助手.ViewModels
             // Control command.
             ItemTapped = new Command(() =>
             {
-                ExecuteLoadWordsCommand();
+                ExecuteRevealCommand();
             });
             ResetOrientation();
         }
@@ -121,8 +121,8 @@ namespace 语文学习助手.ViewModels
         /// </summary>
         public void ResetOrientation()
         {
-            var x = DeviceDisplay.MainDisplayInfo;
-            if (x.Width > x.Height)
+            var displayInfo = DeviceDisplay.MainDisplayInfo;
+            if (displayInfo.Width > displayInfo.Height)
             {
                 LabelOneRow = 0;
                 LabelTwoRow = 0;
@@ -152,7 +152,7 @@ namespace 语文学习助手.ViewModels
         /// A tap flips to answer mode: the tone is shown and the next refresh pronounces the
         /// character instead of drawing a new one.
         /// </summary>
-        void ExecuteLoadWordsCommand()
+        void ExecuteRevealCommand()
         {
             if (MainCharactor == null)
                 return;
@@ -185,10 +185,10 @@ namespace 语文学习助手.ViewModels
                     {
                         // Keys run 0..Count-1, so the upper bound is exclusive; with no words the
                         // lookup fails, is swallowed, and MainCharactor stays as before.
-                        var x = new Random().Next(0, wordsDictionary.Count);
+                        var index = new Random().Next(0, wordsDictionary.Count);
                         try
                         {
-                            MainCharactor = wordsDictionary[x];
+                            MainCharactor = wordsDictionary[index];
                         }
                         catch { }
                         try
@@ -248,13 +248,13 @@ namespace 语文学习助手.ViewModels
                 // The value arrives URL-encoded from the navigating page.
                 value = System.Web.HttpUtility.UrlDecode(value);
                 int i = 0;
-                foreach (var word in value)
+                foreach (var c in value)
                 {
                     // Only Hanzi are kept, so punctuation and Latin letters in the query are
                     // skipped; "你a好" gives keys 0 and 1.
-                    if (string.IsNullOrEmpty(word.ToString()) || !PinyinUtil.IsHanzi(word))
+                    if (string.IsNullOrEmpty(c.ToString()) || !PinyinUtil.IsHanzi(c))
                         continue;
-                    var charactor = new Charactor(word);
+                    var charactor = new Charactor(c);
                     // Keys must stay contiguous from 0 for the random draw; a second assignment
                     // restarts at 0 and Add throws on the duplicate key.
                     wordsDictionary.Add(i++, charactor);

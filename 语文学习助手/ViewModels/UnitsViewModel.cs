@@ -151,13 +151,13 @@ namespace 语文学习助手.ViewModels
             }
         }
 
-        async void OnItemSelected(Unit Unit)
+        async void OnItemSelected(Unit unit)
         {
-            if (Unit == null)
+            if (unit == null)
                 return;
 
             // This will push the UnitPage onto the navigation stack
-            await Shell.Current.GoToAsync($"UnitPage?UnitID={Unit.Id}");
+            await Shell.Current.GoToAsync($"UnitPage?UnitID={unit.Id}");
         }
     }
 }

@@ -42,7 +42,7 @@ namespace 语文学习助手.ViewModels
             Title = "听写";
             Items = new ObservableCollection<Charactor>();
             LoadItemsCommand = new Command(async () => await ExecuteLoadItemsCommand());
-            ItemTapped = new Command(() => ExecuteLoadWordsCommand());
+            ItemTapped = new Command(() => ExecuteRevealCommand());
            
             ResetOrientation();
         }
@@ -171,7 +171,7 @@ namespace 语文学习助手.ViewModels
         /// Reveals the current character. The flag makes the next load show that same character
         /// again instead of drawing a new one. Before a character is drawn there is nothing to show.
         /// </summary>
-        private void ExecuteLoadWordsCommand()
+        private void ExecuteRevealCommand()
         {
             if (MainCharactor == null)
                 return;
@@ -261,11 +261,11 @@ namespace 语文学习助手.ViewModels
                 {
                     if (!string.IsNullOrEmpty(rchar.ToString()) && PinyinUtil.IsHanzi(rchar))
                     {
-                        var thischarator = new Charactor(rchar);
+                        var charactor = new Charactor(rchar);
                         // Dictionary.Add throws on a repeated key, so Words must be set only once
                         // per view model. A second assignment would add position 0 again.
-                        wordsDictionary.Add(wordsPosition, thischarator);
-                        wordsRecord.Add(thischarator, 0);
+                        wordsDictionary.Add(wordsPosition, charactor);
+                        wordsRecord.Add(charactor, 0);
                         wordsPosition++;
                     }
                 }

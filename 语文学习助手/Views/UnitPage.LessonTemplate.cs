@@ -5,7 +5,7 @@ using 语文学习助手.ViewModels;
 namespace 语文学习助手.Views {
     public partial class UnitPage : ContentPage {
 
-        private sealed partial class g {
+        private sealed partial class LessonTemplate {
 
             /// <summary>
             /// Builds one lesson row; the vertical and horizontal grids are both created and their

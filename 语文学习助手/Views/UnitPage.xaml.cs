@@ -14,7 +14,7 @@ namespace 语文学习助手.Views
             InitializeComponent();
 
             BindingContext = _viewModel = new UnitViewModel();
-            ItemsListView.ItemTemplate = new DataTemplate(new g(this).LoadDataTemplate);
+            ItemsListView.ItemTemplate = new DataTemplate(new LessonTemplate(this).LoadDataTemplate);
         }
 
         protected override void OnDisappearing()
@@ -42,13 +42,13 @@ namespace 语文学习助手.Views
             DeviceDisplay.MainDisplayInfoChanged += OnMainDisplayInfoChanged;
         }
 
-        private sealed partial class g {
+        private sealed partial class LessonTemplate {
             /// <summary>
             /// The parents searched for static resources, nearest first.
             /// </summary>
             private readonly object[] parentValues;
 
-            internal g(params object[] parentValues) {
+            internal LessonTemplate(params object[] parentValues) {
                 this.parentValues = parentValues;
             }
         }
