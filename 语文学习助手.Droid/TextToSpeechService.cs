@@ -19,9 +19,7 @@ namespace 语文学习助手.Droid
         /// </summary>
         public async void Speak(string text)
         {
-            var ctx = Android.App.Application.Context;
-            var settings = new SpeechOptions() { };
-            await TextToSpeech.SpeakAsync(text, settings);
+            await TextToSpeech.SpeakAsync(text, new SpeechOptions());
         }
     }
 }

@@ -45,14 +45,13 @@ namespace LANVONEX
                     string[] tablenames = Tables.Split(',');
                     foreach (string tablename in tablenames)
                     {
-                        DataTable table = null;
                         // On a Reload the nested load above has already added the tables, so this
                         // check keeps the loop from adding a name twice.
                         if (!DataSets.Tables.Contains(tablename))
                         {
                             DataSets.Tables.Add(tablename);
                         }
-                        table = DataSets.Tables[tablename];
+                        DataTable table = DataSets.Tables[tablename];
                         // AddTableAfter handlers run on every load, including for a table that
                         // already existed. On a Reload the nested load has already run them.
                         if (!Reload)
@@ -239,7 +238,7 @@ namespace LANVONEX
                 {
                     return null;
                 }
-                return (DataSets.Tables[tableName]);
+                return DataSets.Tables[tableName];
             }
         }
         public virtual string Key { get; set; }

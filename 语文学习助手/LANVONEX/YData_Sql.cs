@@ -69,8 +69,7 @@ namespace LANVONEX
                 switch (e.Row.RowState)
                 {
                     case DataRowState.Unchanged:
-                        string val = "";
-                        val = GenerateDeleteSql(TableName, PrimaryKey, e.Row);
+                        string val = GenerateDeleteSql(TableName, PrimaryKey, e.Row);
                         if (!RowChangeRecord.ContainsKey(e.Row))
                         {
                             RowChangeRecord.Add(e.Row, val);
@@ -81,13 +80,12 @@ namespace LANVONEX
                         }
                         break;
                     case DataRowState.Modified:
-                        string valm = "";
-                        valm = GenerateDeleteSql(TableName, PrimaryKey, e.Row);
+                        string valm = GenerateDeleteSql(TableName, PrimaryKey, e.Row);
                         // The delete SQL takes the place of the row's pending "Change" entry.
                         RowChangeRecord[e.Row] = valm;
                         break;
                     case DataRowState.Deleted:
-                        工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
+                        工.转.ToInt(e.Row[PrimaryKey]);
                         break;
                     default:
                         break;
@@ -113,8 +111,7 @@ namespace LANVONEX
                 string TableName = e.Row.Table.TableName;
                 string PrimaryKey = DB_InnerID(TableName);
                 string val = "";
-                DataRowAction action = e.Action;
-                switch (action)
+                switch (e.Action)
                 {
                     case DataRowAction.Commit:
                         // A committed delete leaves the row detached, and the stored delete SQL
@@ -135,7 +132,7 @@ namespace LANVONEX
                                     case "Add":
                                         // A nonzero id means the row already has a database id, so
                                         // no insert is sent.
-                                        int id = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
+                                        int id = 工.转.ToInt(e.Row[PrimaryKey]);
                                         if (id == 0)
                                         {
                                             val = GenerateInsertSql(TableName, PrimaryKey, e.Row);
@@ -179,7 +176,7 @@ namespace LANVONEX
                         switch (e.Row.RowState)
                         {
                             case DataRowState.Added:
-                                int id = 工.转.ToInt(工.转.ToInt(e.Row[PrimaryKey]));
+                                int id = 工.转.ToInt(e.Row[PrimaryKey]);
                                 // Only rows without an id (0) are queued for insert. Rows loaded
                                 // with existing ids are not reinserted.
                                 if (id == 0)

@@ -27,11 +27,7 @@ namespace 语文学习助手.Services
             if ((books != null && books.Count > 0) && !ForceRefresh)
                 return;
             books = null;
-            InnerData = "";
-
-
-            if (string.IsNullOrEmpty(InnerData))
-                InnerData = await RestfulAPI.instance.FetchBooks("语文", "一年级");
+            InnerData = await RestfulAPI.instance.FetchBooks("语文", "一年级");
 
             if (String.IsNullOrEmpty(InnerData))
                 return;
@@ -130,7 +126,7 @@ namespace 语文学习助手.Services
         public async Task<IEnumerable<ShowBooks>> GetBooksAsync(bool forceRefresh = false)
         {
             await EnsureData(forceRefresh);
-            return await Task.FromResult(books ?? new HashSet<ShowBooks>());
+            return books ?? new HashSet<ShowBooks>();
         }
     }
 

@@ -20,8 +20,7 @@ namespace 语文学习助手.ViewModels
         {
             var displayInfo = DeviceDisplay.MainDisplayInfo;
             // Equal width and height count as landscape here, unlike the other view models' tests.
-            var displayOrientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
-            Orientation = displayOrientation;
+            Orientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
         }
         StackOrientation _orientation;
         public StackOrientation Orientation

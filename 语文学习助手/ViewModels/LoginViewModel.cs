@@ -16,8 +16,7 @@ namespace 语文学习助手.ViewModels
         public void ResetOrientation()
         {
             var displayInfo = DeviceDisplay.MainDisplayInfo;
-            var displayOrientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
-            Orientation = displayOrientation;
+            Orientation = displayInfo.Width < displayInfo.Height ? StackOrientation.Vertical : StackOrientation.Horizontal;
         }
         StackOrientation _orientation;
         public StackOrientation Orientation

@@ -112,8 +112,7 @@ namespace 语文学习助手.ViewModels
                 // BooksName.
                 await LoadItemId(BooksName);
                 Items.Clear();
-                var units = await Task.FromResult(book.Units);
-                foreach (var item in units)
+                foreach (var item in book.Units)
                 {
                     Items.Add(item);
                 }
